@@ -76,6 +76,7 @@ namespace Dalvatia.Tests
         {
             var cache = new BitmapCache();
             var page = AttachAndTurn(new PhoneApplicationPage { CacheMode = cache, IsHitTestVisible = false }, PageOrientation.LandscapeLeft);
+            Assert.Same(cache, page.CacheMode);
             WaitForSpinEnd(page);
             Assert.Same(cache, page.CacheMode);
             Assert.True(page.IsHitTestVisible);
