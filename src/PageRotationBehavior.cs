@@ -29,7 +29,10 @@ namespace Dalvatia
 
         private void InitAnim()
         {
-            _cacheMode = AssociatedObject.CacheMode;
+            if (AssociatedObject.CacheMode != BitmapCacheMode)
+            {
+                _cacheMode = AssociatedObject.CacheMode;
+            }
             // Cached as a bitmap during the spin; the previous mode is kept so CompleteAnim can
             // put it back.
             if (!(_cacheMode is BitmapCache))

@@ -1,8 +1,5 @@
 // Stand-in for the Windows Phone runtime (Silverlight's System.Windows, Microsoft.Phone.Controls) and
 // System.Windows.Interactivity, with only what PageRotationBehavior uses; nothing is drawn.
-// PhoneApplicationPage.Turn does the phone's part when it is turned. Storyboard.Begin gives each
-// target its first key frame's value and ends the storyboard at the latest KeyTime, with no frames
-// in between and no easing.
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -69,6 +69,9 @@ namespace Dalvatia.Tests
 
             page.Turn(PageOrientation.LandscapeLeft);
             Assert.Equal("-180 0 True False", State(page));
+            page.Turn(PageOrientation.PortraitUp);
+            WaitForSpinEnd(page);
+            Assert.Null(page.CacheMode);
         }
 
         [Fact]
