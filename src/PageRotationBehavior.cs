@@ -46,7 +46,7 @@ namespace Dalvatia
             }
         }
 
-        protected void Anim(Int32 rotationfrom, Int32 rotationto)
+        protected void Anim(int rotationFrom, int rotationTo)
         {
             InitAnim();
 
@@ -59,8 +59,8 @@ namespace Dalvatia
             // Only the rotation key frames are rewritten per turn; the fade in the second child
             // always runs from 0 to 1.
             var animation = (DoubleAnimationUsingKeyFrames)_story.Children[0];
-            animation.KeyFrames[0].Value = rotationfrom;
-            animation.KeyFrames[1].Value = rotationto;
+            animation.KeyFrames[0].Value = rotationFrom;
+            animation.KeyFrames[1].Value = rotationTo;
 
             // Subscribed on every run and removed in StoryCompleted, so each completed run
             // restores the page exactly once.
