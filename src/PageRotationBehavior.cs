@@ -86,21 +86,21 @@ namespace Dalvatia
             // Opacity to their base values, which are 0 and 1 in normal use.
             storyboard.FillBehavior = FillBehavior.Stop;
 
-            var animation1 = new DoubleAnimationUsingKeyFrames();
-            Storyboard.SetTarget(animation1, AssociatedObject.Projection);
-            Storyboard.SetTargetProperty(animation1, new PropertyPath( PlaneProjection.RotationZProperty));
+            var rotationAnimation = new DoubleAnimationUsingKeyFrames();
+            Storyboard.SetTarget(rotationAnimation, AssociatedObject.Projection);
+            Storyboard.SetTargetProperty(rotationAnimation, new PropertyPath( PlaneProjection.RotationZProperty));
             // The 180 and 0 here are placeholders that Anim overwrites before every run.
-            animation1.KeyFrames.Add(new EasingDoubleKeyFrame {KeyTime = TimeSpan.FromSeconds(0), Value = 180});
-            animation1.KeyFrames.Add(new EasingDoubleKeyFrame { KeyTime = TimeSpan.FromMilliseconds(250), Value = 0, EasingFunction = new ExponentialEase { EasingMode = EasingMode.EaseOut, Exponent = 1 } });
-            storyboard.Children.Add(animation1);
+            rotationAnimation.KeyFrames.Add(new EasingDoubleKeyFrame {KeyTime = TimeSpan.FromSeconds(0), Value = 180});
+            rotationAnimation.KeyFrames.Add(new EasingDoubleKeyFrame { KeyTime = TimeSpan.FromMilliseconds(250), Value = 0, EasingFunction = new ExponentialEase { EasingMode = EasingMode.EaseOut, Exponent = 1 } });
+            storyboard.Children.Add(rotationAnimation);
 
 
-            var animation2 = new DoubleAnimationUsingKeyFrames();
-            Storyboard.SetTarget(animation2, AssociatedObject);
-            Storyboard.SetTargetProperty(animation2, new PropertyPath( UIElement.OpacityProperty));
-            animation2.KeyFrames.Add(new EasingDoubleKeyFrame { KeyTime = TimeSpan.FromSeconds(0), Value = 0});
-            animation2.KeyFrames.Add(new EasingDoubleKeyFrame { KeyTime = TimeSpan.FromMilliseconds(250), Value = 1, EasingFunction = new ExponentialEase { EasingMode = EasingMode.EaseOut, Exponent = 1 } });
-            storyboard.Children.Add(animation2);
+            var fadeAnimation = new DoubleAnimationUsingKeyFrames();
+            Storyboard.SetTarget(fadeAnimation, AssociatedObject);
+            Storyboard.SetTargetProperty(fadeAnimation, new PropertyPath( UIElement.OpacityProperty));
+            fadeAnimation.KeyFrames.Add(new EasingDoubleKeyFrame { KeyTime = TimeSpan.FromSeconds(0), Value = 0});
+            fadeAnimation.KeyFrames.Add(new EasingDoubleKeyFrame { KeyTime = TimeSpan.FromMilliseconds(250), Value = 1, EasingFunction = new ExponentialEase { EasingMode = EasingMode.EaseOut, Exponent = 1 } });
+            storyboard.Children.Add(fadeAnimation);
 
             return storyboard;
         }
